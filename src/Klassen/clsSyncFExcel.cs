@@ -101,7 +101,7 @@ namespace DOCGEN.Klassen
             {
                 DocGet Kon_DocGet = new DocGet("");
                 string result_base64 = "";
-                result_base64 = Kon_DocGet.Convert_Word_To_PDF(System.Convert.ToBase64String(bytes), null, false, true);
+                result_base64 = Kon_DocGet.Convert_Excel_To_PDF(System.Convert.ToBase64String(bytes));
                 return result_base64;
             }
             else

@@ -197,6 +197,7 @@ namespace DOCGEN
 
                 {
                     case "D":
+                    case "W":
                         if (schnellansicht == true)
                         {
                             doc.dokument = this.Convert_Word_To_PDF(doc.dokument.ToString(), pdfparameters, false, FieldUpdate);
@@ -417,7 +418,7 @@ namespace DOCGEN
                 wordDocument.UpdateDocumentFields();
             }
            
-            if (pdfparameters == null)
+            if (pdfparameters == null || pdfparameters.Rows.Count == 0)
             {
 
                 using (Syncfusion.DocToPDFConverter.DocToPDFConverter converter = new Syncfusion.DocToPDFConverter.DocToPDFConverter())

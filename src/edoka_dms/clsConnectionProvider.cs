@@ -1,0 +1,6 @@
+namespace edoka_dms
+{
+    public class clsConnectionProvider
+    {
+    }
+}
