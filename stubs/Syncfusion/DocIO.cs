@@ -195,12 +195,6 @@ namespace Syncfusion.DocIO.DLS
 
         public CompatibilityMode CompatibilityMode
         {
-            get
-            {
-                var setting = doc.Package.MainDocumentPart.DocumentSettingsPart?.Settings?.Descendants<CompatibilitySetting>()
-                    .FirstOrDefault(c => c.Name == CompatSettingNameValues.CompatibilityMode);
-                return setting == null ? CompatibilityMode.Word2003 : (CompatibilityMode)int.Parse(setting.Val);
-            }
             set
             {
                 MainDocumentPart main = doc.Package.MainDocumentPart;
