@@ -27,7 +27,7 @@ namespace Microsoft.Office.Interop.Excel
         internal Workbook(string file)
         {
             this.file = file;
-            using (FileStream fs = File.OpenRead(file)) book = new ExcelEngine().Excel.Workbooks.Open(fs);
+            book = new ExcelEngine().Excel.Workbooks.Open(new MemoryStream(File.ReadAllBytes(file)));
         }
 
         public List<Worksheet> Worksheets => book.Worksheets.Select(s => new Worksheet { Range = new Ranges { Sheet = s } }).ToList();
