@@ -55,6 +55,6 @@ namespace Microsoft.Office.Interop.Excel
     public class Range
     {
         internal IRange Cell;
-        public object Value2 { get { return Cell.Value; } set { Cell.Value = value?.ToString(); } }
+        public object Value2 { set { Cell.Value = value?.ToString(); } }
     }
 }

@@ -137,7 +137,6 @@ namespace Syncfusion.DocIO.DLS
 
     public class Bookmark
     {
-        public string Name { get; internal set; }
         internal BookmarkStart Start;
     }
 
@@ -149,7 +148,7 @@ namespace Syncfusion.DocIO.DLS
         public Bookmark FindByName(string name)
         {
             BookmarkStart start = doc.Body.Descendants<BookmarkStart>().FirstOrDefault(b => string.Equals(b.Name?.Value, name, StringComparison.OrdinalIgnoreCase));
-            return start == null ? null : new Bookmark { Name = start.Name, Start = start };
+            return start == null ? null : new Bookmark { Start = start };
         }
     }
 

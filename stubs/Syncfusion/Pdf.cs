@@ -11,7 +11,7 @@ using Sharp = PdfSharpCore.Pdf;
 
 namespace Syncfusion.Pdf
 {
-    public enum PdfConformanceLevel { None, Pdf_A1B }
+    public enum PdfConformanceLevel { Pdf_A1B }
 
     public static class PdfPageSize
     {
@@ -124,7 +124,7 @@ namespace Syncfusion.Pdf.Parsing
 
 namespace Syncfusion.Pdf.Graphics
 {
-    public enum PdfFontFamily { Helvetica, Courier, TimesRoman }
+    public enum PdfFontFamily { Helvetica }
 
     public class PdfFont
     {
@@ -135,7 +135,7 @@ namespace Syncfusion.Pdf.Graphics
     {
         public PdfStandardFont(PdfFontFamily family, float size)
         {
-            Font = new XFont(family == PdfFontFamily.Courier ? "DejaVu Sans Mono" : "DejaVu Sans", size);
+            Font = new XFont("DejaVu Sans", size);
         }
     }
 
@@ -169,7 +169,7 @@ namespace Syncfusion.Pdf.Graphics
         internal XGraphics Canvas;
         internal PdfGraphics(XGraphics canvas) { Canvas = canvas; }
 
-        public SizeF ClientSize => new SizeF((float)Canvas.PageSize.Width, (float)Canvas.PageSize.Height);
+        internal SizeF ClientSize => new SizeF((float)Canvas.PageSize.Width, (float)Canvas.PageSize.Height);
 
         public void DrawString(string s, PdfFont font, PdfBrush brush, PointF point)
         {

@@ -64,7 +64,7 @@ namespace Syncfusion.Presentation
     public class IDocCustomProperty
     {
         internal CustomDocumentProperty Property;
-        public string Value { get { return Property.InnerText; } set { Property.RemoveAllChildren(); Property.AppendChild(new VTLPWSTR(value)); } }
+        public string Value { set { Property.RemoveAllChildren(); Property.AppendChild(new VTLPWSTR(value)); } }
     }
 
     public class ITextSelection

@@ -92,7 +92,7 @@ namespace Syncfusion.XlsIO
     public class IDocCustomProperty
     {
         internal IXLCustomProperty Property;
-        public string Text { get { return Property.Value?.ToString(); } set { Property.Value = value; } }
+        public string Text { set { Property.Value = value; } }
     }
 
     public class IName
@@ -118,7 +118,7 @@ namespace Syncfusion.XlsIO
         public IRange this[string name] => new IRange(sheet, sheet.Range(name).FirstCell());
         public IRange this[int row, int column] => new IRange(sheet, sheet.Cell(row, column));
 
-        public string Value { get { return cell.GetString(); } set { cell.Value = value; } }
+        public string Value { set { cell.Value = value; } }
         public int Row => cell.Address.RowNumber;
         public int Column => cell.Address.ColumnNumber;
         public string DisplayText => cell.GetFormattedString();
