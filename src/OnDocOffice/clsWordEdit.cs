@@ -136,13 +136,9 @@ namespace OnDocOffice
         public void remove_unterschriften_synfusion(string filename)
         {
             WordDocument wdoc = new WordDocument(new MemoryStream(File.ReadAllBytes(filename)), FormatType.Word2013);
-            foreach (string bookmark in new[] { "UnterschriftLinks", "UnterschriftRechts" })
-            {
-                if (wdoc.Bookmarks.FindByName(bookmark) == null) continue;
-                BookmarksNavigator nav = new BookmarksNavigator(wdoc);
-                nav.MoveToBookmark(bookmark);
-                nav.ReplaceBookmarkContent("", false);
-            }
+            SyncFWord sfw = new SyncFWord("", "");
+            sfw.Replace_Fieldtext(ref wdoc, "UnterschriftLinks", "");
+            sfw.Replace_Fieldtext(ref wdoc, "UnterschriftRechts", "");
             using (FileStream fs = new FileStream(filename, FileMode.Create)) wdoc.Save(fs, wdoc.ActualFormatType);
             wdoc.Close();
         }
