@@ -259,8 +259,7 @@ namespace DOCGEN
         {
     
             Database.DB db = new Database.DB(this.connectionstring);
-            clsdok doc = new clsdok("", "", "", "");
-            doc = db.GetDocumentAsBase64(Docid);
+            clsdok doc = db.GetDocumentAsBase64(Docid);
 
             if (doc.doktype == "")
             {
@@ -562,7 +561,7 @@ namespace DOCGEN
 
                     }
 
-                    Syncfusion.Pdf.PdfDocument testdoc = new PdfDocument();
+                    Syncfusion.Pdf.PdfDocument mergeddoc = new PdfDocument();
                     Syncfusion.Pdf.PdfDocument[] docprt = new PdfDocument[wrddokkopie.Length];
 
                     for (int i = 0; i < wrddokkopie.Count(); i++)
@@ -572,7 +571,6 @@ namespace DOCGEN
                         {
                             wordDocument = wrddokkopie[i];
                             converter.Settings.EmbedFonts = true;
-                            docprt[i] = new PdfDocument();
                             docprt[i] = converter.ConvertToPDF(wrddokkopie[i]);
 
                         }
@@ -585,10 +583,10 @@ namespace DOCGEN
                         docprt[i].Save(ms[i]);
                     }
 
-                    PdfDocumentBase.Merge(testdoc, ms);
+                    PdfDocumentBase.Merge(mergeddoc, ms);
 
                     MemoryStream retms = new MemoryStream();
-                    testdoc.Save(retms);
+                    mergeddoc.Save(retms);
                     byte[] retbyteArray = retms.ToArray();
                     return Convert.ToBase64String(retbyteArray);
                 }
@@ -620,14 +618,13 @@ namespace DOCGEN
 
                     System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-CH");
                     settings.EmbedFonts = true;
-                    Syncfusion.Pdf.PdfDocument object1 = new PdfDocument();
-                    object1 = convert.Convert(settings);
+                    PdfDocument pdfDocument = convert.Convert(settings);
 
                     MemoryStream ms1 = new MemoryStream();
-                    object1.Save(ms1);
-                    byte[] Bytez = ms1.ToArray();
+                    pdfDocument.Save(ms1);
+                    byte[] bytes = ms1.ToArray();
 
-                   return  Convert.ToBase64String(Bytez);
+                    return Convert.ToBase64String(bytes);
 
 
 
