@@ -44,7 +44,6 @@ namespace DOCGEN
         public DocGen(string Connectionstring)
         {
             connectionstring = Connectionstring;
-            DocData = DocData;
             db.connectionstring = connectionstring;
             Lic();
         }
@@ -52,7 +51,6 @@ namespace DOCGEN
         public DocGen(string Connectionstring, string RestURI, string ApiKey)
         {
             connectionstring = Connectionstring;
-            DocData = DocData;
             db.connectionstring = connectionstring;
             Lic();
             resturi = RestURI;
@@ -104,11 +102,11 @@ namespace DOCGEN
                 g.DrawString(inhalt, font, Syncfusion.Pdf.Graphics.PdfBrushes.Black, new System.Drawing.PointF(0, 0));
                 MemoryStream target = new MemoryStream();
                 pdfDocument.Save(target);
-                byte[] bytecount_target = target.ToArray();
+                byte[] bytes_target = target.ToArray();
                 target.Close();
                 target = null;
                 pdfDocument.Close();
-                return Convert.ToBase64String(bytecount_target);
+                return Convert.ToBase64String(bytes_target);
             }
         }
         //--------------------------------------------------------------------------------------------------------------------------------------------------------
@@ -127,7 +125,7 @@ namespace DOCGEN
             docdata.Unterschrift_Rechts = sb.unterschriftrechts.ToString();
             docdata.DocValues = sb.DocValues;
             docdata.As_Faksimile = sb.faksimile_unterschrfit.ToString();
-            docdata.Barcode = sb.vertrag == 1 ? true : false;
+            docdata.Barcode = sb.vertrag == 1;
             docdata.VorlageNr = sb.officevorlagenr.ToString();
             docdata.barcode_height = sb.barcode_height;
             docdata.barcode_width = sb.barcode_width;
