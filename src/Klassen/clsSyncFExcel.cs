@@ -100,9 +100,7 @@ namespace DOCGEN.Klassen
             if (docdata.Result_as_PDF == "True")
             {
                 DocGet Kon_DocGet = new DocGet("");
-                string result_base64 = "";
-                result_base64 = Kon_DocGet.Convert_Excel_To_PDF(System.Convert.ToBase64String(bytes));
-                return result_base64;
+                return Kon_DocGet.Convert_Excel_To_PDF(System.Convert.ToBase64String(bytes));
             }
             else
                 return System.Convert.ToBase64String(bytes);
@@ -120,10 +118,8 @@ namespace DOCGEN.Klassen
 
             foreach (System.Data.DataRow row in dt.Rows)
             {
-                int row_index = 0;
-                int col_index = 0;
-                row_index = System.Convert.ToInt32(row["rowindex"]);
-                col_index = System.Convert.ToInt32(row["columnindex"]);
+                int row_index = System.Convert.ToInt32(row["rowindex"]);
+                int col_index = System.Convert.ToInt32(row["columnindex"]);
 
                 Object value_in_excel = excelDocument.Worksheets[System.Convert.ToInt32(row["sheet"]) - 1].Range[row_index, col_index].DisplayText.ToString();
                 row["value"] = value_in_excel;
@@ -175,16 +171,8 @@ namespace DOCGEN.Klassen
                 {
                     if (cellname.Name.ToString().ToUpper().Contains("TGEDKBC"))
                     {
-                        int index = 0;
-                        int iRow = 0;
-                        int iCol = 0;
-                        index = cellname.Index;
-
-                        iRow = sheet.Range[cellname.Name].Row;
-                        iCol = sheet.Range[cellname.Name].Column;
-
-                        string iarcode = Bar25I(docData.Dokumentid.Substring(6, 16));
-                        sheet.Range[cellname.Name].Value = iarcode;
+                        string bar25i_text = Bar25I(docData.Dokumentid.Substring(6, 16));
+                        sheet.Range[cellname.Name].Value = bar25i_text;
                     }
                 }
             }
@@ -201,14 +189,11 @@ namespace DOCGEN.Klassen
 
         public string Bar25I(string BarTextIn)
         {
-            string functionReturnValue = null;
             string BarText = "";
             string BarTextNum = "";
             long IntOrd = 0;
             string BarTextOut = "";
-            BarText = "";
             BarTextIn = BarTextIn.Trim();
-            BarTextNum = "";
             for (int i = 1, loopTo = BarTextIn.Length; i <= loopTo; i++)
             {
                 if (IsNumeric(BarTextIn.Substring(i - 1, 1)))
@@ -237,8 +222,7 @@ namespace DOCGEN.Klassen
             }
 
             BarTextOut = "{" + BarText + "} ";
-            functionReturnValue = BarTextOut;
-            return functionReturnValue;
+            return BarTextOut;
         }
     }
 }
