@@ -73,8 +73,8 @@ namespace DOCGEN.Generator
                 }
                 catch { Office_Fill_DocIO = 0; }
                 DB db = new DB(connectionstring);
-                DataTable dt = new DataTable();
-                DataTable dt1 = new DataTable();
+                DataTable dt;
+                DataTable dt1;
                 String IOType = "";
                 String _extension = "";
                 String _embedded = "";
